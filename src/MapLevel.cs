@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MapLevel : MonoBehaviour
+{
+	public enum WeatherType { Sunny, Foggy, Rainy, Snowy }
+}

@@ -1,0 +1,82 @@
+using UnityEngine;
+using Xunit;
+using static Game;
+
+public class MenuTests
+{
+    [Fact]
+    public void J1_panels_show_and_back_returns_quit_ends()
+    {
+        New();
+        Assert.True(Shown("panel13"));
+        Run("click closeAdd");
+        foreach (var (button, panel) in new[] { ("settings", 2), ("about", 1), ("stats", 10), ("getmoney", 11), ("giftbox", 15), ("cloud", 16), ("before_quit", 14) })
+        {
+            Run("click " + button);
+            Assert.True(Shown("panel" + panel));
+            Assert.False(Shown("panel0"));
+            Run("click back");
+            Assert.True(Shown("panel0"));
+        }
+        Run("click before_quit", "click quit");
+        Assert.True(Engine.quit);
+    }
+
+    [Fact]
+    public void Back_walks_the_way_taken()
+    {
+        New();
+        Run("click closeAdd", "click multiplayer", "click vehicle_selected", "click invite_players");
+        Assert.True(Shown("panel9"));
+        Run("click back");
+        Assert.True(Shown("panel8"));
+        Run("click back");
+        Assert.True(Shown("panel3"));
+    }
+
+    [Fact]
+    public void J2_modes_set_level_and_lead_to_their_panel()
+    {
+        New();
+        Run("click closeAdd", "click free_ride");
+        Assert.Equal((0, 1, 0), (Level.garage, Level.freeride, Level.multiplayer));
+        Run("click vehicle_selected");
+        Assert.True(Shown("panel6"));
+        Run("click back", "click back", "click career");
+        Assert.Equal((0, 0, 0), (Level.garage, Level.freeride, Level.multiplayer));
+        Run("click vehicle_selected");
+        Assert.True(Shown("panel4"));
+        Run("click back", "click back", "click multiplayer", "click vehicle_selected");
+        Assert.Equal(1, Level.multiplayer);
+        Assert.True(Shown("panel8"));
+        Run("click back", "click back", "click garage");
+        Assert.Equal(1, Level.garage);
+        Run("click vehicle_selected");
+        Assert.True(Shown("panel0"));
+    }
+
+    [Fact]
+    public void J5_map_starts_the_game_through_the_loader()
+    {
+        New();
+        Run("click closeAdd", "click career", "click vehicle_selected", "click map3");
+        Assert.Equal(3, Level.map);
+        Assert.Equal(1, Level.loadGame);
+        Assert.NotNull(Get<MainLoader>());
+        Run("wait 0.1");
+        Assert.NotNull(Get<MainGameplay>());
+        Assert.NotNull(GameObject.Find("map3"));
+        Assert.Null(Get<MainMenu>());
+    }
+
+    [Fact]
+    public void Loader_returns_to_the_menu_when_loadGame_is_0()
+    {
+        New();
+        Run("click closeAdd", "click career", "click vehicle_selected", "click map0", "wait 1", "click options_tilt");
+        Run("key Escape", "click main_menu", "wait 0.1");
+        Assert.Equal(0, Level.loadGame);
+        Assert.NotNull(Get<MainMenu>());
+        Assert.Null(Get<MainGameplay>());
+    }
+}
