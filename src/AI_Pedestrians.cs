@@ -56,19 +56,26 @@ public class AI_Pedestrians : MonoBehaviour
 				humans.RemoveAt (i);
 			}
 		}
-		for (int tries = 0; humans.Count < max_humans && tries < 30; tries++) {
-			int r = Random.Range (0, paths.Count);
-			Transform[] wps = paths [r].waypoints;
-			int w = Random.Range (0, wps.Length);
-			float d = Vector3.Distance (wps [w].position, p);
-			if (d >= min_dist && d <= max_dist) {
-				Transform t = pool.Spawn ("human" + Random.Range (0, human_prefabs), wps [w].position, wps [w].rotation);
-				AI_Human h = t.GetComponent<AI_Human> ();
-				h.main = main;
-				h.Initiate (player.transform);
-				h.SetPath (wps, w, closed_paths [r]);
-				humans.Add (h);
+		List<int[]> free = new List<int[]> ();
+		for (int r = 0; r < paths.Count; r++) {
+			for (int w = 0; w < paths [r].waypoints.Length; w++) {
+				float d = Vector3.Distance (paths [r].waypoints [w].position, p);
+				if (d >= min_dist && d <= max_dist) {
+					free.Add (new int[] { r, w });
+				}
 			}
+		}
+		while (humans.Count < max_humans && free.Count > 0) {
+			int[] pick = free [Random.Range (0, free.Count)];
+			free.Remove (pick);
+			Transform[] wps = paths [pick [0]].waypoints;
+			int w = pick [1];
+			Transform t = pool.Spawn ("human" + Random.Range (0, human_prefabs), wps [w].position, wps [w].rotation);
+			AI_Human h = t.GetComponent<AI_Human> ();
+			h.main = main;
+			h.Initiate (player.transform);
+			h.SetPath (wps, w, closed_paths [pick [0]]);
+			humans.Add (h);
 		}
 	}
 }

@@ -94,15 +94,19 @@ public class AI_Traffic : MonoBehaviour
 				Despawn (i);
 			}
 		}
-		for (int tries = 0; cars.Count < max_cars && tries < 20; tries++) {
-			int w = Random.Range (0, route.Count);
-			int next = Next (w);
+		List<int> free = new List<int> ();
+		for (int w = 0; w < route.Count; w++) {
 			float d = Vector3.Distance (route [w].position, p);
-			if (d >= min_dist && d <= max_dist && next >= 0 && next < route.Count) {
-				Quaternion rot = Quaternion.LookRotation (route [next].position - route [w].position);
-				cars.Add (PoolManager.Pools [pool_name].Spawn (prefab_prefix + Random.Range (0, prefab_count), route [w].position, rot));
-				targets.Add (next);
+			if (d >= min_dist && d <= max_dist && Next (w) >= 0 && Next (w) < route.Count) {
+				free.Add (w);
 			}
+		}
+		while (cars.Count < max_cars && free.Count > 0) {
+			int w = free [Random.Range (0, free.Count)];
+			free.Remove (w);
+			Quaternion rot = Quaternion.LookRotation (route [Next (w)].position - route [w].position);
+			cars.Add (PoolManager.Pools [pool_name].Spawn (prefab_prefix + Random.Range (0, prefab_count), route [w].position, rot));
+			targets.Add (Next (w));
 		}
 	}
 }
