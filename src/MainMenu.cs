@@ -33,8 +33,9 @@ public class MainMenu : MonoBehaviour
 		container_notenough_coins.SetActive (false);
 		RefreshCoins ();
 		SetPanel (0);
+		// The future-ad panel shows over the main panel until the next SetPanel
 		if (PlayerPrefs.GetInt (futureAd.variabila) < 100) {
-			SetPanel (13);
+			futureAd.gameObject.SetActive (true);
 		}
 	}
 

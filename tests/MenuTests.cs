@@ -8,8 +8,7 @@ public class MenuTests
     public void J1_panels_show_and_back_returns_quit_ends()
     {
         New();
-        Assert.True(Shown("panel13"));
-        Run("click closeAdd");
+        Assert.True(Shown("panel13") && Shown("panel0"));
         foreach (var (button, panel) in new[] { ("settings", 2), ("about", 1), ("stats", 10), ("getmoney", 11), ("giftbox", 15), ("cloud", 16), ("before_quit", 14) })
         {
             Run("click " + button);

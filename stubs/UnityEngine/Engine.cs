@@ -18,7 +18,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            objects.Clear(); coroutines.Clear(); loaded.Clear(); pending.Clear();
+            foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) Mark(go);
+            coroutines.Clear(); loaded.Clear(); pending.Clear();
             PlayerPrefs.DeleteAll();
             Time.time = 0; Time.timeScale = 1;
             Input.Clear();
