@@ -117,9 +117,9 @@ public static class Scenes
         }
         GameObject Btn(string flag, Transform parent) { return Button<InputController>(flag, parent, "main", main).gameObject; }
 
-        FlyPanel dash = Panel("Panel_Dashboard", true, "camera pause blink_left blink_right lights_switch wipers horn hazards cruisecontrol hide_dashboard minimap_zoom no_turn_cam restrict_cam");
-        FlyPanel left = Panel("Panel_Left", true, "");
-        FlyPanel right = Panel("Panel_Right", true, "");
+        FlyPanel dash = Panel("Panel_Dashboard", true, "hide_dashboard");
+        FlyPanel left = Panel("Panel_Left", true, "blink_left blink_right lights_switch wipers horn hazards");
+        FlyPanel right = Panel("Panel_Right", true, "camera pause minimap_zoom no_turn_cam restrict_cam cruisecontrol");
         Panel("Panel_Pause", false, "resume restart main_menu share_fb share_google challenge_friend request_call flip_car");
         FlyPanel complete = Panel("Panel_LevelComplete", false, "close next_level challenge_friend");
         Panel("Panel_DrivingMode", false, "options_tilt options_buttons options_wheels options_realmode");
@@ -134,9 +134,9 @@ public static class Scenes
         main.Panels_Tutorial = new FlyPanel[4];
         for (int i = 0; i < 4; i++) main.Panels_Tutorial[i] = Panel("tutorial" + i, false, i < 3 ? "tut_next" : "close");
 
-        main.btn_start_stop = Btn("start_engine", dash.transform);
-        main.btn_sportmode = Btn("sportmode", dash.transform);
-        main.btn_mpstats = Btn("mp_stats", dash.transform);
+        main.btn_start_stop = Btn("start_engine", right.transform);
+        main.btn_sportmode = Btn("sportmode", right.transform);
+        main.btn_mpstats = Btn("mp_stats", right.transform);
         main.btn_sharefb = Btn("share_fb", complete.transform);
         main.btn_sharegoogle = Btn("share_google", complete.transform);
         Container("dashboard", dash.transform, true, "");

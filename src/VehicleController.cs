@@ -122,6 +122,9 @@ public class VehicleController : MonoBehaviour
 		drivetrain.autoClutch = steering_mode != 3;
 		if (drivetrain.automatic && drivetrain.gear == 1) {
 			drivetrain.gear = 2;
+		} else if (steering_mode == 3) {
+			// The H-shifter starts in neutral
+			drivetrain.gear = 1;
 		}
 	}
 }
