@@ -17,6 +17,7 @@ public static class Game
         GPGMultiplayer.leaveRoom();
         GoogleIAB.answer = sku => false;
         Localization.language = "English";
+        MainGameplay.controller_connected = false;
         if (Heyzap.HZIncentivizedAd.IsAvailable()) Heyzap.HZIncentivizedAd.Show();
         Host.Start();
     }
