@@ -120,17 +120,41 @@ public static class Host
             case "pick":
                 if (!PlayGameServices.pick(arg)) Console.WriteLine("no " + arg + " in a shown list");
                 break;
+            case "peer":
+                if (!Peer(a)) Console.WriteLine("peer: not in a room, or no such player (peer join|connect|ready|spawn|leave ID ...)");
+                break;
             case "quit":
                 Engine.quit = true;
                 return;
             case "help":
-                Console.WriteLine("click NAME | tap NAME | press NAME | release NAME | wait SECONDS | key NAME | tilt X | touch X Y | untouch | slide NAME VALUE | pad | axis NAME VALUE | button NAME | show NAME | find TYPE | prefs | pick NAME | quit");
+                Console.WriteLine("click NAME | tap NAME | press NAME | release NAME | wait SECONDS | key NAME | tilt X | touch X Y | untouch | slide NAME VALUE | pad | axis NAME VALUE | button NAME | show NAME | find TYPE | prefs | pick NAME | peer join|connect|leave ID | peer ready ID [host MAP] | peer spawn ID N | quit");
                 return;
             default:
                 Console.WriteLine("unknown command " + a[0] + " (help lists them)");
                 return;
         }
         Frames(1);
+    }
+
+    // What a remote player's copy of the game does: join, connect, get ready (as host of a map),
+    // hand out a spawn point, leave. Messages are built with the game's own message classes.
+    static bool Peer(string[] a)
+    {
+        if (a.Length < 3) return false;
+        string id = a[2];
+        switch (a[1])
+        {
+            case "join": return GPGMultiplayer.PeerJoins(id);
+            case "connect": return GPGMultiplayer.PeerConnects(id);
+            case "leave": return GPGMultiplayer.PeerLeaves(id);
+            case "ready":
+                bool host = a.Length > 4 && a[3] == "host";
+                var init = new InitMessage { msg_id = 50, from_host = host ? 1 : 0, map_id = host ? int.Parse(a[4]) : -1, veh_cat = 0, veh_id = 0, plate_text = id.ToUpper() };
+                return GPGMultiplayer.PeerSends(id, init.Serialize());
+            case "spawn":
+                return a.Length > 3 && GPGMultiplayer.PeerSends(id, new SpawnPointMessage { msg_id = 51, spawn = int.Parse(a[3]) }.Serialize());
+        }
+        return false;
     }
 
     static void Show(string name)
