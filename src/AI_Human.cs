@@ -17,6 +17,8 @@ public class AI_Human : MonoBehaviour
 	[HideInInspector]
 	public bool waving = false;
 	public float walk_speed = 1.5f;
+	// Hailed passengers hurry over to the taxi
+	public float run_speed = 4f;
 	// A taxi stopped closer than this is walked to; closer than board_distance, the human boards
 	public float call_distance = 25f;
 	public float board_distance = 3f;
@@ -104,7 +106,7 @@ public class AI_Human : MonoBehaviour
 	bool WalkTo (Vector3 p)
 	{
 		p.y = transform.position.y;
-		transform.position = Vector3.MoveTowards (transform.position, p, walk_speed * Time.deltaTime);
+		transform.position = Vector3.MoveTowards (transform.position, p, (going_to_taxi ? run_speed : walk_speed) * Time.deltaTime);
 		return Vector3.Distance (transform.position, p) < 0.5f;
 	}
 
