@@ -26,17 +26,17 @@ public static class Host
         for (int i = 0; i < n && !Engine.quit; i++) Engine.Frame(frame);
     }
 
-    static GameObject Find(string name, bool active_only)
+    static GameObject Find(string name, bool active_only, bool scripted = false)
     {
-        return Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy)
-            ?? (active_only ? null : Engine.objects.FirstOrDefault(g => g.name == name));
+        var named = Engine.objects.Where(g => g.name == name && (!scripted || g.GetComponents<MonoBehaviour>().Length > 0));
+        return named.FirstOrDefault(g => g.activeInHierarchy) ?? (active_only ? null : named.FirstOrDefault());
     }
 
-    // A touchable object, or null after saying why not.
+    // A touchable object (one with a script), or null after saying why not.
     static GameObject Touchable(string name)
     {
-        GameObject go = Find(name, true);
-        if (go == null) Console.WriteLine(Find(name, false) != null ? name + " is hidden" : "no " + name);
+        GameObject go = Find(name, true, true);
+        if (go == null) Console.WriteLine(Find(name, false, true) != null ? name + " is hidden" : "no " + name);
         return go;
     }
 
