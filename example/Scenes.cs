@@ -75,7 +75,7 @@ public static class Scenes
         Buttons(-1, "close_notenough");
 
         foreach (string w in new[] { "weather_day", "weather_night", "weather_clear", "weather_rain", "weather_snow", "weather_fog" })
-            Set(gpgs, w, p[6].transform.GetComponentsInChildren<MainMenu_Buttons>().First(b => b.name == w).gameObject.AddComponent<UIButton>());
+            Set(gpgs, w, Find(p[6], w).AddComponent<UIButton>());
         gpgs.selected_color = new Color(1f, 0.8f, 0f);
         gpgs.btn_ready = Find(p[12], "ready");
         gpgs.waiting_for_players = Obj("waiting_for_players", p[12].transform, active: false);
@@ -90,8 +90,6 @@ public static class Scenes
         foreach (Transform t in parent.transform) if (t.name == name) return t.gameObject;
         return null;
     }
-
-    static T First<T>(this T[] items, System.Predicate<T> match) { return System.Array.Find(items, match); }
 
     static void GameplayScene()
     {

@@ -71,24 +71,22 @@ public class VehicleChooser : MonoBehaviour
 
 	public void BuyWithMoney ()
 	{
-		if (Level.GetVehicleOwned (curr) == 1) {
-			return;
-		}
-		if (Level.GetMoney () >= vehicles [curr].money_price) {
-			Level.SetMoney (Level.GetMoney () - vehicles [curr].money_price);
-			Own ();
-		} else {
-			mainMenu.container_notenough_coins.SetActive (true);
-		}
+		Buy (Level.GetMoney (), vehicles [curr].money_price, Level.SetMoney);
 	}
 
 	public void UnlockWithCoins ()
 	{
+		Buy (Level.GetGold (), vehicles [curr].coin_price, Level.SetGold);
+	}
+
+	// Pays the price out of what the player has; short of it, says so and changes nothing
+	void Buy (int have, int price, System.Action<int> set_left)
+	{
 		if (Level.GetVehicleOwned (curr) == 1) {
 			return;
 		}
-		if (Level.GetGold () >= vehicles [curr].coin_price) {
-			Level.SetGold (Level.GetGold () - vehicles [curr].coin_price);
+		if (have >= price) {
+			set_left (have - price);
 			Own ();
 		} else {
 			mainMenu.container_notenough_coins.SetActive (true);

@@ -71,7 +71,7 @@ public class RideTests
     }
 
     [Fact]
-    public void Off_route_pays_no_fare_and_mood_never_drops_below_zero()
+    public void Off_route_pays_no_fare_late_gets_no_bonus_and_mood_stays_above_zero()
     {
         MainGameplay main = Drive();
         Board(main);
@@ -83,9 +83,12 @@ public class RideTests
         Run("press accelerate", "wait 4", "release accelerate");
         Assert.Equal(fare, Text("val_curr_fare"));
         Assert.True(main.passenger_onboard);
+        string[] left = Text("val_timer").Split(':');
+        Run("wait " + (int)((int.Parse(left[0]) * 60 + int.Parse(left[1])) * 1.05f + 3));
+        Assert.Contains("-", Text("val_timer"));
         main.vehicle.transform.position = main.map.finish_points[main.active_finish_point].transform.position;
         Run("press brake", "wait 3");
-        Assert.Equal("12 $", Text("val_mood_bonus"));
+        Assert.Equal(("12 $", "0 $"), (Text("val_mood_bonus"), Text("val_ontime_bonus")));
     }
 
     [Fact]
