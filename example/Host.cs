@@ -97,9 +97,7 @@ public static class Host
                 break;
             case "button":
                 Input.buttons_down.Add(arg);
-                Input.buttons_held.Add(arg);
                 Frames(1);
-                Input.buttons_held.Remove(arg);
                 Input.buttons_up.Add(arg);
                 break;
             case "show":

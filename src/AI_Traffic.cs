@@ -15,7 +15,6 @@ public class AI_Traffic : MonoBehaviour
 	public float highway_speed = 20f;
 	public float update_interval = 1f;
 
-	private MainGameplay main;
 	private List<Transform> route = new List<Transform> ();
 	private GameObject player;
 	private int min_dist, max_dist, max_cars;
@@ -28,7 +27,6 @@ public class AI_Traffic : MonoBehaviour
 
 	public void Go (MainGameplay m, GameObject waypoints, GameObject player_go, int min_distance, int max_distance, bool closed_route, bool highway, int cars_count, bool reverse_route, bool parked_cars)
 	{
-		main = m;
 		route.Clear ();
 		foreach (Transform t in waypoints.transform) {
 			route.Add (t);

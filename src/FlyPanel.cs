@@ -5,26 +5,18 @@ using UnityEngine;
 /// </summary>
 public class FlyPanel : MonoBehaviour
 {
-	public AudioSource sound_fly;
-
 	public bool active {
 		get { return gameObject.activeSelf; }
 	}
 
-	// with_sound plays the panel's fly sound
-	public void Show (bool with_sound)
+	// animated: the panel flies in or out rather than popping
+	public void Show (bool animated)
 	{
 		gameObject.SetActive (true);
-		if (with_sound && sound_fly != null) {
-			sound_fly.Play ();
-		}
 	}
 
-	public void Hide (bool with_sound)
+	public void Hide (bool animated)
 	{
 		gameObject.SetActive (false);
-		if (with_sound && sound_fly != null) {
-			sound_fly.Play ();
-		}
 	}
 }

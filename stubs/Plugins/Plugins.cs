@@ -11,8 +11,8 @@ namespace SWS
     }
 }
 
-public enum TOD_CloudType { None, Few, Scattered, Broken, Overcast }
-public enum TOD_WeatherType { Clear, Storm, Dust, Fog }
+public enum TOD_CloudType { Few, Scattered, Overcast }
+public enum TOD_WeatherType { Clear, Dust }
 
 public class TOD_Sky : MonoBehaviour
 {

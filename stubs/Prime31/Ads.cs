@@ -3,8 +3,8 @@ using System;
 
 namespace Prime31
 {
-    public enum AdMobAndroidAd { phone320x50, tablet300x250 }
-    public enum AdMobAdPlacement { TopCenter, BottomCenter }
+    public enum AdMobAndroidAd { phone320x50 }
+    public enum AdMobAdPlacement { TopCenter }
 
     public static class AdMobAndroid
     {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Prime31
 {
-    public enum GPGRoomUpdateStatus { STATUS_OK, STATUS_CLIENT_RECONNECT_REQUIRED }
+    public enum GPGRoomUpdateStatus { STATUS_OK }
 
     public class GPGRoom
     {

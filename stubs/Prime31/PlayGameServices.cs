@@ -15,7 +15,6 @@ namespace Prime31
 
         public static bool isSignedIn() { return signed_in; }
         public static void authenticate() { signed_in = true; Console.WriteLine("[play games] signed in as player_0"); }
-        public static void signOut() { signed_in = false; }
         public static void showShareDialog(string text, string url) { Console.WriteLine("[play games] share dialog: " + text + " " + url); }
         public static void showLeaderboard(string id) { Console.WriteLine("[play games] leaderboard " + id); }
         public static void submitScore(string id, long score) { Console.WriteLine("[play games] score " + score + " submitted to " + id); }

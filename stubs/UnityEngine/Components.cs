@@ -39,7 +39,6 @@ namespace UnityEngine
     {
         public LightShadows shadows;
         public Color color = Color.white;
-        public float intensity = 1f;
     }
 
     public static class RenderSettings

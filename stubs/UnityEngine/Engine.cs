@@ -195,24 +195,23 @@ namespace UnityEngine
         public static void SetString(string key, string v) { values[key] = v; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     public static class Debug
     {
-        public static bool show_log;
-        public static void Log(object o) { if (show_log) Console.WriteLine("[log] " + o); }
+        // Unity's log file: not shown
+        public static void Log(object o) { }
         public static void LogError(object o) { Console.WriteLine("[error] " + o); }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
     // Input as the host sets it: keys, axes, buttons, joysticks, tilt and one touch point.
     public static class Input
     {
         public static HashSet<KeyCode> keys_down = new HashSet<KeyCode>();
         public static Dictionary<string, float> axes = new Dictionary<string, float>();
-        public static HashSet<string> buttons_held = new HashSet<string>(), buttons_down = new HashSet<string>(), buttons_up = new HashSet<string>();
+        public static HashSet<string> buttons_down = new HashSet<string>(), buttons_up = new HashSet<string>();
         public static string[] joysticks = new string[0];
         public static Vector3 acceleration;
         public static Vector3 mousePosition;
@@ -220,12 +219,11 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode k) { return keys_down.Contains(k); }
         public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
-        public static bool GetButton(string name) { return buttons_held.Contains(name); }
         public static bool GetButtonDown(string name) { return buttons_down.Contains(name); }
         public static bool GetButtonUp(string name) { return buttons_up.Contains(name); }
         public static string[] GetJoystickNames() { return joysticks; }
         public static bool GetMouseButton(int b) { return touching; }
         internal static void EndFrame() { keys_down.Clear(); buttons_down.Clear(); buttons_up.Clear(); }
-        internal static void Clear() { EndFrame(); axes.Clear(); buttons_held.Clear(); joysticks = new string[0]; acceleration = Vector3.zero; touching = false; }
+        internal static void Clear() { EndFrame(); axes.Clear(); joysticks = new string[0]; acceleration = Vector3.zero; touching = false; }
     }
 }
