@@ -33,16 +33,8 @@ namespace UnityEngine
             {
                 building_asset++;
                 try { o = loaded[path] = make(); } finally { building_asset--; }
-                if (o is GameObject go) MarkAsset(go);
             }
             return o;
-        }
-
-        static void MarkAsset(GameObject go)
-        {
-            go.asset = true;
-            objects.Remove(go);
-            foreach (Transform t in go.transform) MarkAsset(t.gameObject);
         }
 
         // Builds a scene or object tree, then wakes what is active in it.
@@ -69,12 +61,14 @@ namespace UnityEngine
         internal static void Wake(GameObject go)
         {
             if (!go.activeInHierarchy) return;
-            Each(go, m =>
-            {
-                if (!m.gameObject.activeInHierarchy) return;
-                if (!m.awoken) { m.awoken = true; m.Call("Awake"); }
-                if (m.enabled) m.Call("OnEnable");
-            });
+            Each(go, m => { if (m.gameObject.activeInHierarchy) Enable(m); });
+        }
+
+        // Awake the first time, then OnEnable.
+        internal static void Enable(MonoBehaviour m)
+        {
+            if (!m.awoken) { m.awoken = true; m.Call("Awake"); }
+            if (m.enabled) m.Call("OnEnable");
         }
 
         internal static void DestroyTree(GameObject go)
