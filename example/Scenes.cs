@@ -74,8 +74,19 @@ public static class Scenes
         Buttons(16, "cloud_save cloud_get back");
         Buttons(-1, "close_notenough");
 
-        foreach (string w in new[] { "weather_day", "weather_night", "weather_clear", "weather_rain", "weather_snow", "weather_fog" })
-            Set(gpgs, w, Find(p[6], w).AddComponent<UIButton>());
+        string[] weathers = { "weather_day", "weather_night", "weather_clear", "weather_rain", "weather_snow", "weather_fog" };
+        UIButton[] chosen = new UIButton[6];
+        for (int i = 0; i < 6; i++)
+        {
+            chosen[i] = Find(p[6], weathers[i]).AddComponent<UIButton>();
+            Set(gpgs, weathers[i], Find(p[9], "mp_" + weathers[i]).AddComponent<UIButton>());
+        }
+        menu.daynight_buttons = chosen[0..2];
+        menu.weather_buttons = chosen[2..];
+        foreach (var (offer, panel) in new[] { ("rate", 0), ("like_fb", 15), ("subscribe_youtube", 15), ("follow_google", 15) })
+            Set(menu, "btn_" + offer, Find(p[panel], offer));
+        foreach (string stat in new[] { "rides", "xp", "level", "distance", "time" })
+            Set(menu, "val_stats_" + stat, Add<UILabel>("val_stats_" + stat, p[10].transform));
         gpgs.selected_color = new Color(1f, 0.8f, 0f);
         gpgs.btn_ready = Find(p[12], "ready");
         gpgs.waiting_for_players = Obj("waiting_for_players", p[12].transform, active: false);

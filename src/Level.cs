@@ -62,6 +62,10 @@ public static class Level
 	public static int GetLevel () { return PlayerPrefs.GetInt ("Level", 1); }
 	public static void SetLevel (int v) { PlayerPrefs.SetInt ("Level", v); }
 
+	public static int GetGameRated () { return PlayerPrefs.GetInt ("GameRated", 0); }
+	public static int GetFbLiked () { return PlayerPrefs.GetInt ("FbLiked", 0); }
+	public static int GetYoutubeSubscribed () { return PlayerPrefs.GetInt ("YoutubeSubscribed", 0); }
+	public static int GetGoogleFollowed () { return PlayerPrefs.GetInt ("GoogleFollowed", 0); }
 	public static void SetGameRated (int v) { PlayerPrefs.SetInt ("GameRated", v); }
 	public static void SetFbLiked (int v) { PlayerPrefs.SetInt ("FbLiked", v); }
 	public static void SetYoutubeSubscribed (int v) { PlayerPrefs.SetInt ("YoutubeSubscribed", v); }

@@ -251,6 +251,7 @@ public class MainGameplay : MonoBehaviour
 	private bool sky_updated = false;
 	private float last_update_playedsecs = 0f;
 	private int total_played_seconds = 0;
+	private float saved_distance_km = 0f;
 	private DateTime start_game_time = new DateTime ();
 	private bool paused_once = false;
 	private bool pressed_blink = false;
@@ -663,17 +664,19 @@ public class MainGameplay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stores position, rotation and fuel, adds the vehicle's in-game distance and the played
-	/// seconds to the saved totals, and marks that a save exists. WinFail, Refill and
-	/// RefillEmergency call it.
+	/// Stores position, rotation and fuel, adds the in-game distance driven and the seconds
+	/// played since the previous save to the saved totals, and marks that a save exists. WinFail,
+	/// Refill and RefillEmergency call it.
 	/// </summary>
 	public void SaveGame ()
 	{
 		Level.SetVehiclePos (vehicle.transform.position);
 		Level.SetVehicleRot (vehicle.transform.eulerAngles);
-		Level.SetTotalDistance (Level.GetTotalDistance () + vehicle.distance_in_game_km);
+		Level.SetTotalDistance (Level.GetTotalDistance () + vehicle.distance_in_game_km - saved_distance_km);
+		saved_distance_km = vehicle.distance_in_game_km;
 		start_game_time = DateTime.Now;
 		Level.SetTotalTime (Level.GetTotalTime () + total_played_seconds);
+		total_played_seconds = 0;
 		Level.SetFuel (Level.GetVehicle (), vehicle.current_fuel_left);
 		Level.SetSavedOnce (1);
 	}
@@ -1771,9 +1774,6 @@ public class MainGameplay : MonoBehaviour
 				tablet_shown = false;
 
 				tot_seconds = 0;
-
-				Level.SetTotalDistance (Level.GetTotalDistance () + vehicle.distance_in_game_km);
-				Level.SetTotalTime (Level.GetTotalTime () + tot_seconds);
 
 				// A tablet ride is offered whenever the carried count is even after the result. A
 				// failed ride leaves the count as it was.

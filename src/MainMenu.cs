@@ -22,6 +22,23 @@ public class MainMenu : MonoBehaviour
 	public UILabel val_money;
 	public UILabel val_map;
 
+	// The free-ride panel's day/night (day, night) and weather (clear, rain, snow, fog) buttons
+	public UIButton[] daynight_buttons;
+	public UIButton[] weather_buttons;
+
+	// One-time offers, shown until claimed
+	public GameObject btn_rate;
+	public GameObject btn_like_fb;
+	public GameObject btn_subscribe_youtube;
+	public GameObject btn_follow_google;
+
+	// Statistics panel (10)
+	public UILabel val_stats_rides;
+	public UILabel val_stats_xp;
+	public UILabel val_stats_level;
+	public UILabel val_stats_distance;
+	public UILabel val_stats_time;
+
 	private int curr_panel = -1;
 	private List<int> prev_panels = new List<int> ();
 
@@ -60,6 +77,23 @@ public class MainMenu : MonoBehaviour
 		for (int i = 0; i < panels.Length; i++) {
 			panels [i].SetActive (i == p);
 		}
+		btn_rate.SetActive (Level.GetGameRated () == 0);
+		btn_like_fb.SetActive (Level.GetFbLiked () == 0);
+		btn_subscribe_youtube.SetActive (Level.GetYoutubeSubscribed () == 0);
+		btn_follow_google.SetActive (Level.GetGoogleFollowed () == 0);
+		if (p == 10) {
+			ShowStats ();
+		}
+	}
+
+	void ShowStats ()
+	{
+		int t = Level.GetTotalTime ();
+		val_stats_rides.text = Level.GetTotalRidesComplete ().ToString ();
+		val_stats_xp.text = Level.GetTotalXP ().ToString ();
+		val_stats_level.text = Level.GetLevel ().ToString ();
+		val_stats_distance.text = Level.GetTotalDistance ().ToString ("0.0") + " km";
+		val_stats_time.text = (t / 3600) + "h " + (t / 60 % 60).ToString ("D2") + "m";
 	}
 
 	public void Back ()
@@ -97,12 +131,21 @@ public class MainMenu : MonoBehaviour
 
 	public void DayNight (int x)
 	{
+		MarkChosen (daynight_buttons, x);
 		multiplayer_gpgs.DayNight (x);
 	}
 
 	public void WeatherChange (int x)
 	{
+		MarkChosen (weather_buttons, x);
 		multiplayer_gpgs.WeatherChange (x);
+	}
+
+	void MarkChosen (UIButton[] buttons, int x)
+	{
+		for (int i = 0; i < buttons.Length; i++) {
+			buttons [i].defaultColor = i == x ? multiplayer_gpgs.selected_color : Color.white;
+		}
 	}
 
 	public void SaveToCloud ()
@@ -111,7 +154,7 @@ public class MainMenu : MonoBehaviour
 		for (int i = 0; i < vehChooser.vehicles.Length; i++) {
 			owned += Level.GetVehicleOwned (i);
 		}
-		string data = Level.GetMoney () + ";" + Level.GetGold () + ";" + Level.GetTotalXP () + ";" + Level.GetLevel () + ";" + Level.GetTotalRidesComplete () + ";" + owned;
+		string data = Level.GetMoney () + ";" + Level.GetGold () + ";" + Level.GetTotalXP () + ";" + Level.GetLevel () + ";" + Level.GetTotalRidesComplete () + ";" + owned + ";" + Level.GetVehicle () + ";" + Level.GetCategory ();
 		PlayGameServices.saveSnapshot ("save_" + System.DateTime.Now.ToString ("yyyyMMdd_HHmmss"), data);
 	}
 
@@ -127,6 +170,9 @@ public class MainMenu : MonoBehaviour
 		for (int i = 0; i < v [5].Length; i++) {
 			Level.SetVehicleOwned (i, v [5] [i] - '0');
 		}
+		Level.SetVehicle (int.Parse (v [6]));
+		Level.SetCategory (int.Parse (v [7]));
+		vehChooser.ShowSelected ();
 		RefreshCoins ();
 	}
 }

@@ -35,6 +35,12 @@ public class VehicleChooser : MonoBehaviour
 
 	void Start ()
 	{
+		ShowSelected ();
+	}
+
+	// Shows the selected vehicle: at start, and after a saved game is loaded
+	public void ShowSelected ()
+	{
 		for (int i = 0; i < vehicles.Length; i++) {
 			if (vehicles [i].prefab_id == Level.GetVehicle ()) {
 				curr = i;

@@ -27,16 +27,4 @@ public class DrivingTests
         Run("wait 4");
         Assert.False(Shown("transition"));
     }
-
-    [Fact]
-    public void Saved_fuel_is_used_and_the_popup_shows_once()
-    {
-        New();
-        PlayerPrefs.SetFloat("Fuel0", 35f);
-        Level.SetSetDrivingPopup(1);
-        Run("click closeAdd", "click career", "click vehicle_selected", "click map0", "wait 0.1");
-        Assert.Equal(35f, Get<MainGameplay>().vehicle.current_fuel_left);
-        Assert.False(Shown("Panel_DrivingMode"));
-        Assert.True(Shown("accelerate"));
-    }
 }

@@ -69,13 +69,15 @@ public class MenuTests
     }
 
     [Fact]
-    public void Loader_returns_to_the_menu_when_loadGame_is_0()
+    public void J37_stats_show_a_ride_its_xp_distance_and_time_counted_once()
     {
-        New();
-        Run("click closeAdd", "click career", "click vehicle_selected", "click map0", "wait 1", "click options_tilt");
-        Run("key Escape", "click main_menu", "wait 0.1");
-        Assert.Equal(0, Level.loadGame);
-        Assert.NotNull(Get<MainMenu>());
-        Assert.Null(Get<MainGameplay>());
+        MainGameplay main = Drive();
+        RideTests.Board(main);
+        main.vehicle.transform.position = main.map.finish_points[main.active_finish_point].transform.position;
+        Run("press brake", "wait 3", "release brake", "click close", "wait 60", "key Escape", "click main_menu", "wait 0.1", "click stats");
+        Assert.InRange(Level.GetTotalTime(), 70, 76);
+        Assert.Equal(main.vehicle.distance_in_game_km, Level.GetTotalDistance(), 3);
+        Assert.Equal(("1", "1000", "1", main.vehicle.distance_in_game_km.ToString("0.0") + " km", "0h 01m"),
+            (Text("val_stats_rides"), Text("val_stats_xp"), Text("val_stats_level"), Text("val_stats_distance"), Text("val_stats_time")));
     }
 }

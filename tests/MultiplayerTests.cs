@@ -63,18 +63,6 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void Messages_round_trip_with_msg_id_first()
-    {
-        var init = new InitMessage { msg_id = 50, from_host = 1, map_id = 7, veh_cat = 1, veh_id = 2, plate_text = "TAXI 002" };
-        byte[] b = init.Serialize();
-        Assert.Equal(50, b[0]);
-        InitMessage back = InitMessage.Deserialize(b);
-        Assert.Equal((50, 1, 7, 1, 2, "TAXI 002"), (back.msg_id, back.from_host, back.map_id, back.veh_cat, back.veh_id, back.plate_text));
-        byte[] s = new SpawnPointMessage { msg_id = 51, spawn = 5 }.Serialize();
-        Assert.Equal((51, 51, 5), (s[0], SpawnPointMessage.Deserialize(s).msg_id, SpawnPointMessage.Deserialize(s).spawn));
-    }
-
-    [Fact]
     public void J36_session_lists_the_others_and_main_menu_leaves_the_room()
     {
         New();

@@ -48,6 +48,8 @@ public class ServicesTests
         Assert.Equal(Color.white.ToString(), Obj("weather_clear").GetComponent<UIButton>().defaultColor.ToString());
         Run("click back", "click back", "click multiplayer", "click vehicle_selected", "click invite_players", "click mp_weather_day", "click mp_weather_fog");
         Assert.Equal((12, MapLevel.WeatherType.Foggy), (Level.multiplayer_day_night_time, Level.multiplayer_weather));
+        Assert.Equal((new Color(1f, 0.8f, 0f).ToString(), Color.white.ToString()), (Obj("mp_weather_fog").GetComponent<UIButton>().defaultColor.ToString(), Obj("mp_weather_snow").GetComponent<UIButton>().defaultColor.ToString()));
+        Assert.Equal(new Color(1f, 0.8f, 0f).ToString(), Obj("weather_snow").GetComponent<UIButton>().defaultColor.ToString());
     }
 
     [Fact]
@@ -59,7 +61,8 @@ public class ServicesTests
         Assert.Equal("20", Text("val_gold"));
         Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(log, "browser").Count);
         Assert.Equal((1, 1, 1, 1), (PlayerPrefs.GetInt("GameRated"), PlayerPrefs.GetInt("FbLiked"), PlayerPrefs.GetInt("YoutubeSubscribed"), PlayerPrefs.GetInt("GoogleFollowed")));
-        Run("click giftbox", "click watch_rewarded");
+        log = Run("click rate", "click giftbox", "click like_fb", "click subscribe_youtube", "click follow_google", "click watch_rewarded");
+        Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(log, "is hidden").Count);
         Assert.Equal(20, Level.GetGold());
         Run("click back", "click career", "click vehicle_selected", "click map0", "wait 1", "click options_tilt", "key Escape", "click main_menu", "wait 0.1");
         log = Run("click giftbox", "click watch_rewarded");
@@ -98,14 +101,17 @@ public class ServicesTests
     public void J13_cloud_save_and_pick_restores_progress()
     {
         New();
-        Level.SetMoney(1234); Level.SetGold(56); Level.SetTotalXP(7000); Level.SetLevel(3); Level.SetTotalRidesComplete(9); Level.SetVehicleOwned(2, 1);
+        Level.SetMoney(1234); Level.SetGold(56); Level.SetTotalXP(7000); Level.SetLevel(3); Level.SetTotalRidesComplete(9); Level.SetVehicleOwned(2, 1); Level.SetVehicle(2); Level.SetCategory(1);
         string saved = Run("click cloud", "click cloud_save").Trim().Split(' ')[^1];
-        Level.SetMoney(0); Level.SetGold(0); Level.SetTotalXP(0); Level.SetLevel(1); Level.SetTotalRidesComplete(0); Level.SetVehicleOwned(2, 0);
+        Level.SetMoney(0); Level.SetGold(0); Level.SetTotalXP(0); Level.SetLevel(1); Level.SetTotalRidesComplete(0); Level.SetVehicleOwned(2, 0); Level.SetVehicle(0); Level.SetCategory(0);
+        Run("click back", "click garage", "click prev_veh", "click back", "click cloud");
         Assert.Contains("no " + saved, Run("pick " + saved));
         Assert.Contains(saved, Run("click cloud_get"));
         Run("pick " + saved);
-        Assert.Equal((1234, 56, 7000, 3, 9, 1), (Level.GetMoney(), Level.GetGold(), Level.GetTotalXP(), Level.GetLevel(), Level.GetTotalRidesComplete(), Level.GetVehicleOwned(2)));
+        Assert.Equal((1234, 56, 7000, 3, 9, 1, 2, 1), (Level.GetMoney(), Level.GetGold(), Level.GetTotalXP(), Level.GetLevel(), Level.GetTotalRidesComplete(), Level.GetVehicleOwned(2), Level.GetVehicle(), Level.GetCategory()));
         Assert.Equal("1234 $", Text("val_money"));
+        Run("click back", "click garage");
+        Assert.True(Text("val_name") == "Minibus Taxi" && Shown("owned_mark"));
     }
 
     [Fact]
