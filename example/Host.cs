@@ -160,6 +160,8 @@ public static class Host
         GameObject go = Find(name, false);
         if (go == null) { Console.WriteLine("no " + name); return; }
         string s = name + ": " + (go.activeInHierarchy ? "active" : "hidden") + " at " + go.transform.position;
+        Vector3 e = go.transform.eulerAngles;
+        if (e.x != 0 || e.y != 0 || e.z != 0) s += " rotated " + e;
         if (go.GetComponent<UILabel>() is UILabel l) s += " text \"" + l.text + "\"";
         if (go.GetComponent<UIProgressBar>() is UIProgressBar b) s += " value " + b.value.ToString("0.00", CultureInfo.InvariantCulture);
         if (go.GetComponent<UIButton>() is UIButton btn) s += " color " + btn.defaultColor;

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A ride's destination: when the taxi with a passenger arrives, the ride ends (once).
+/// A ride's destination: when the taxi with a passenger arrives while this point is the ride's
+/// destination, the ride ends (once each time it becomes the destination).
 /// </summary>
 public class FinishPoint : MonoBehaviour
 {
@@ -13,13 +14,16 @@ public class FinishPoint : MonoBehaviour
 
 	void OnEnable ()
 	{
-		entered = false;
 		main = FindObjectOfType<MainGameplay> ();
 	}
 
 	void Update ()
 	{
-		if (!entered && main != null && main.vehicle != null && main.passenger_onboard && Vector3.Distance (main.vehicle.transform.position, transform.position) < radius) {
+		if (main == null || main.active_finish_point < 0 || main.map.finish_points [main.active_finish_point] != this) {
+			entered = false;
+			return;
+		}
+		if (!entered && main.vehicle != null && main.passenger_onboard && Vector3.Distance (main.vehicle.transform.position, transform.position) < radius) {
 			entered = true;
 			main.EnteredFinish ();
 		}

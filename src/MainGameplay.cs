@@ -252,6 +252,7 @@ public class MainGameplay : MonoBehaviour
 	private float last_update_playedsecs = 0f;
 	private int total_played_seconds = 0;
 	private float saved_distance_km = 0f;
+	private Color winfail_title_color;
 	private DateTime start_game_time = new DateTime ();
 	private bool paused_once = false;
 	private bool pressed_blink = false;
@@ -655,6 +656,7 @@ public class MainGameplay : MonoBehaviour
 
 	void Start ()
 	{
+		winfail_title_color = winfail_title.color;
 		// Banner and rewarded-ad fetch happen only when ads have not been removed and no gamepad
 		// is in use.
 		if (Level.GetRemoveAds () == 0 && !controller_connected) {
@@ -1716,6 +1718,9 @@ public class MainGameplay : MonoBehaviour
 					}
 
 					level_complete.Play ();
+					winfail_title.color = winfail_title_color;
+					btn_sharefb.SetActive (true);
+					btn_sharegoogle.SetActive (true);
 
 					val_finish_xp.text = a.ToString ("#,###") + " XP";
 					int min = tot_seconds / 60; //Divide the guiTime by sixty to get the minutes.
@@ -1759,6 +1764,7 @@ public class MainGameplay : MonoBehaviour
 
 					val_reward.text = "0000 $";
 					val_mood_bonus.text = "0000 $";
+					curr_reward = 0;
 				}
 
 				show_arrow_to_finish = false;

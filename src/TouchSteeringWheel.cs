@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// On-screen steering wheel: a touch dragged sideways from the wheel's centre steers the car.
+/// On-screen steering wheel: a touch that starts on the wheel steers the car by how far sideways
+/// from the centre it is dragged, until the finger is lifted.
 /// </summary>
 public class TouchSteeringWheel : MonoBehaviour
 {
@@ -14,6 +15,8 @@ public class TouchSteeringWheel : MonoBehaviour
 	public float return_speed = 3f;
 	[HideInInspector]
 	public float wheel_angle = 0f;
+	private bool was_down;
+	private bool held;
 
 	public bool visible {
 		get { return gameObject.activeSelf; }
@@ -25,7 +28,12 @@ public class TouchSteeringWheel : MonoBehaviour
 		if (!swheel_mode || main.vController == null) {
 			return;
 		}
-		if (Input.GetMouseButton (0) && Mathf.Abs (Input.mousePosition.y - transform.position.y) < full_lock_distance) {
+		bool down = Input.GetMouseButton (0);
+		if (down && !was_down) {
+			held = Vector3.Distance (Input.mousePosition, transform.position) <= full_lock_distance;
+		}
+		was_down = down;
+		if (down && held) {
 			wheel_angle = Mathf.Clamp ((Input.mousePosition.x - transform.position.x) / full_lock_distance, -1f, 1f);
 			InputController.sWheelPressed = true;
 		} else {

@@ -50,8 +50,10 @@ public class ControlsTests
         Assert.True(Shown("steering_wheel") && Shown("slider_gas"));
         Run("touch 200 150", "wait 0.1");
         Assert.Equal(0.5f, main.vController.steer);
-        Run("untouch", "wait 1");
+        Run("untouch", "wait 1", "touch 900 150", "wait 0.1");
         Assert.Equal(0f, main.vController.steer);
+        Run("untouch", "touch 150 150", "touch 900 150", "wait 0.1");
+        Assert.Equal(1f, main.vController.steer);
         Run("slide slider_gas 0.25", "slide slider_brake 0.5", "slide slider_clutch 0");
         Assert.Equal((0.75f, 0.5f, 1f), (main.vController.gas, main.vController.brakeValue, main.vController.clutch));
 

@@ -50,6 +50,16 @@ public class RideTests
         Assert.False(main.vehicle.GetComponent<Rigidbody>().isKinematic);
         Run("wait 3.5");
         Assert.True(main.passenger_waving);
+        Board(main);
+        int f = System.Array.IndexOf(main.map.finish_points, finish);
+        main.ActivateRadomFinishPoint((f + 1) % 4);
+        main.ActivateRadomFinishPoint(f);
+        main.vehicle.transform.position = main.map.finish_points[(f + 1) % 4].transform.position;
+        Run("press brake", "wait 3");
+        Assert.True(main.passenger_onboard && !Shown("Panel_LevelComplete"));
+        main.vehicle.transform.position = finish.transform.position;
+        Run("wait 3");
+        Assert.Equal((2, "Ride complete!"), (Level.GetTotalRidesComplete(), Text("winfail_title")));
     }
 
     [Fact]
@@ -64,7 +74,7 @@ public class RideTests
         Assert.False(main.passenger_onboard);
         Assert.True(Shown("Panel_LevelComplete"));
         Assert.Equal(("Ride failed!", "0000 $"), (Text("winfail_title"), Text("val_reward")));
-        Assert.Equal((0, 0), (Level.GetMoney(), Level.GetTotalRidesComplete()));
+        Assert.Equal((0, 0, 0), (Level.GetMoney(), Level.GetTotalRidesComplete(), main.curr_reward));
         Assert.False(Shown("share_fb"));
         Assert.Null(main.vehicle.current_human);
         Assert.Equal(-1, main.active_finish_point);
@@ -195,14 +205,18 @@ public class RideTests
     [Fact]
     public void J33_shares_and_challenge_log_in_first()
     {
-        Drive();
+        MainGameplay main = Drive();
+        Color title = Obj("winfail_title").GetComponent<UILabel>().color;
         string log = Run("key Escape", "click share_fb", "click share_fb", "click share_google", "click challenge_friend");
         Assert.Contains("[facebook] logged in", log);
         Assert.Contains("[facebook] share dialog", log);
         Assert.Contains("[browser] open https://plus.google.com/share", log);
         Assert.Contains("[facebook] app invite dialog", log);
         Prime31.PlayGameServices.authenticate();
-        Get<MainGameplay>().WinFail(true);
+        main.WinFail(false);
+        Run("click close");
+        main.WinFail(true);
+        Assert.Equal(title, Obj("winfail_title").GetComponent<UILabel>().color);
         Assert.Contains("[play games] share dialog", Run("click share_google"));
     }
 

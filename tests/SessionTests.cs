@@ -8,9 +8,9 @@ public class SessionTests
     [Fact]
     public void J23_cameras_touch_look_dashboard_and_zoom()
     {
-        MainGameplay main = Drive();
+        MainGameplay main = Drive("options_realmode");
         CameraController cam = main.main_camera;
-        Run("click camera");
+        Run("press clutch", "touch 100 300", "untouch", "release clutch", "click camera");
         Assert.Equal(1, cam.curr_cam);
         Assert.False(Shown("Panel_Dashboard"));
         Run("click camera");
@@ -96,5 +96,7 @@ public class SessionTests
         Assert.True(MainGameplay.paused);
         Run("button Pause");
         Assert.False(MainGameplay.paused);
+        Run("key Escape", "click restart", "wait 2", "axis Throttle 1", "wait 2");
+        Assert.True(Get<MainGameplay>() != main && Get<MainGameplay>().vController.vehicleSpeed_Km > 10f);
     }
 }
