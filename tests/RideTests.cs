@@ -52,10 +52,12 @@ public class RideTests
         Assert.True(main.passenger_waving);
         Board(main);
         int f = System.Array.IndexOf(main.map.finish_points, finish);
+        Transform earlier = main.map.finish_points[(f + 1) % 4].transform;
         main.ActivateRadomFinishPoint((f + 1) % 4);
+        main.minimap.gps_player.position = new Vector3(0, 1000, earlier.position.z);
         main.ActivateRadomFinishPoint(f);
-        main.vehicle.transform.position = main.map.finish_points[(f + 1) % 4].transform.position;
-        Run("press brake", "wait 3");
+        main.vehicle.transform.position = earlier.position;
+        Run("wait 3");
         Assert.True(main.passenger_onboard && !Shown("Panel_LevelComplete"));
         main.vehicle.transform.position = finish.transform.position;
         Run("wait 3");
