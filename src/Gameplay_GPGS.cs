@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Multiplayer side of a driving session: lists the other players in the MP stats panel and
-/// puts this player's car at its spawn point of the multiplayer level.
+/// puts this player's car at its spawn point of the multiplayer level. The lobby's MP_Players
+/// object, once read, is destroyed.
 /// </summary>
 public class Gameplay_GPGS : MonoBehaviour
 {
@@ -24,6 +25,8 @@ public class Gameplay_GPGS : MonoBehaviour
 				stats.money.transform.parent = row.transform;
 				stats_grid.AddChild (row.transform, true);
 			}
+			// Read once: a later game's lobby makes its own
+			Destroy (mp_players);
 		}
 		GameObject spawn = GameObject.Find ("spawn" + Level.mp_spawnpos);
 		if (spawn != null) {

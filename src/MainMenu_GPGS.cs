@@ -114,6 +114,7 @@ public class MainMenu_GPGS : MonoBehaviour
         }
 
         ui_players.Clear();
+        i_am_ready = false;
         
     }
 

@@ -27,7 +27,7 @@ public class MultiplayerTests
         Assert.Equal(2, Engine.objects.Count(g => g.GetComponent<UI_MenuPlayer>() != null));
         Run("wait 2.5");
         Assert.NotNull(Get<MainGameplay>());
-        Assert.Equal("p_1", GameObject.Find("MP_Players").GetComponent<UIPlayer>().p_id);
+        Assert.Equal("player_p_1", Assert.Single(Engine.objects, g => g.GetComponent<MpPlayerStats>() != null).name);
     }
 
     [Fact]
@@ -60,6 +60,8 @@ public class MultiplayerTests
         Assert.Contains("[multiplayer] left room_", log);
         Assert.DoesNotContain(Engine.objects, g => g.GetComponent<UI_MenuPlayer>() != null);
         Assert.True(Shown("panel9"));
+        Run("wait 3");
+        Assert.True(Get<MainGameplay>() == null && GameObject.Find("MP_Players") == null);
     }
 
     [Fact]
@@ -78,5 +80,7 @@ public class MultiplayerTests
         Assert.Contains("[multiplayer] left room_", log);
         Assert.NotNull(Get<MainMenu>());
         Assert.Empty(PlayerPrefs.values.Keys.Where(k => k.StartsWith("VehiclePos")));
+        Run("click multiplayer", "click vehicle_selected", "click invite_players", "click invite", "peer join p_5", "peer connect p_5", "click ready", "peer ready p_5", "wait 3.5");
+        Assert.Equal("p_5", Assert.Single(Engine.objects, g => g.GetComponent<MpPlayerStats>() != null).GetComponent<MpPlayerStats>().id);
     }
 }
