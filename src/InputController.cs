@@ -589,11 +589,13 @@ public class InputController : MonoBehaviour
 		{
 			if (!isDown)
 			{
-				// curr_tut is advanced without a bound, so pressing next on the last tutorial
-				// panel indexes past Panels_Tutorial.
-				main.Panels_Tutorial[main.curr_tut].Hide(true);
-				main.curr_tut++;
-				main.Panels_Tutorial[main.curr_tut].Show(true);
+				// Next on the last tutorial panel is ignored; its close ends the tutorial.
+				if (main.curr_tut < main.Panels_Tutorial.Length - 1)
+				{
+					main.Panels_Tutorial[main.curr_tut].Hide(true);
+					main.curr_tut++;
+					main.Panels_Tutorial[main.curr_tut].Show(true);
+				}
 			}
 		}
 		else if (share_fb)
@@ -813,6 +815,7 @@ public class InputController : MonoBehaviour
 		slider_gas_Pressed = false;
 		slider_brake_Pressed = false;
 		slider_clutch_Pressed = false;
+		clutchPressed = false;
 	}
 	
 	/// <summary>

@@ -253,6 +253,7 @@ public class MainGameplay : MonoBehaviour
 	private int total_played_seconds = 0;
 	private float saved_distance_km = 0f;
 	private Color winfail_title_color;
+	private Color sky_light_color;
 	private DateTime start_game_time = new DateTime ();
 	private bool paused_once = false;
 	private bool pressed_blink = false;
@@ -519,6 +520,7 @@ public class MainGameplay : MonoBehaviour
 		// Each session starts sunny. Weather changes later come only from the random roll in
 		// LateUpdate.
 		Level.SetWeather (0);
+		sky_light_color = sky_light.color;
 		Weather ();
 
 		// Distance band passed to the traffic spawners. It is wider on highway maps (200 to 400
@@ -1781,11 +1783,13 @@ public class MainGameplay : MonoBehaviour
 
 				tot_seconds = 0;
 
-				// A tablet ride is offered whenever the carried count is even after the result. A
+				// A tablet ride is offered only while the carried count is even after the result. A
 				// failed ride leaves the count as it was.
 				if (carried_people % 2 == 0) {
 					last_update_showtablet = Time.time;
 					can_show_tablet = true;
+				} else {
+					can_show_tablet = false;
 				}
 
 				vehicle.TaxiSign (false);
@@ -2198,6 +2202,7 @@ public class MainGameplay : MonoBehaviour
 		}
 
 
+		sky_light.color = sky_light_color;
 		if (curr_weather == MapLevel.WeatherType.Sunny) {
 			weather_script.Clouds = TOD_CloudType.Few;
 			weather_script.Weather = TOD_WeatherType.Clear;

@@ -64,6 +64,8 @@ public class ControlsTests
             Assert.True(Shown("tutorial" + i));
             Run("click tut_next");
         }
+        Obj("tut_next").SendMessage("OnPress", false);
+        Assert.True(Shown("tutorial3"));
         Run("click close");
         Assert.False(Shown("tutorial3"));
         Assert.True(Shown("accelerate"));

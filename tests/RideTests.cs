@@ -133,6 +133,10 @@ public class RideTests
         Assert.False(Shown("Panel_Tablet"));
         Run("wait 2");
         Assert.True(Shown("Panel_Tablet"));
+        Run("click decline_tablet_ride");
+        main.WinFail(true);
+        Run("click close", "wait 6");
+        Assert.False(Shown("Panel_Tablet"));
     }
 
     [Fact]
