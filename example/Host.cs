@@ -40,7 +40,7 @@ public static class Host
         return go;
     }
 
-    static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+    static float ParseFloat(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
     public static void Do(string line)
     {
@@ -68,16 +68,16 @@ public static class Host
                 if ((go = Touchable(arg)) != null) go.SendMessage("OnPress", a[0] == "press");
                 break;
             case "wait":
-                Frames((int)Math.Round(F(arg) / frame));
+                Frames((int)Math.Round(ParseFloat(arg) / frame));
                 return;
             case "key":
                 Input.keys_down.Add(Enum.Parse<KeyCode>(arg));
                 break;
             case "tilt":
-                Input.acceleration = new Vector3(F(arg), 0, 0);
+                Input.acceleration = new Vector3(ParseFloat(arg), 0, 0);
                 break;
             case "touch":
-                Input.mousePosition = new Vector3(F(arg), F(a[2]), 0);
+                Input.mousePosition = new Vector3(ParseFloat(arg), ParseFloat(a[2]), 0);
                 Input.touching = true;
                 break;
             case "untouch":
@@ -86,14 +86,14 @@ public static class Host
             case "slide":
                 if ((go = Touchable(arg)) == null) return;
                 UISlider slider = go.GetComponent<UISlider>();
-                slider.value = F(a[2]);
+                slider.value = ParseFloat(a[2]);
                 slider.onChange?.Invoke();
                 break;
             case "pad":
                 Input.joysticks = new[] { "Gamepad" };
                 break;
             case "axis":
-                Input.axes[arg] = F(a[2]);
+                Input.axes[arg] = ParseFloat(a[2]);
                 break;
             case "button":
                 Input.buttons_down.Add(arg);
@@ -147,10 +147,10 @@ public static class Host
             case "leave": return GPGMultiplayer.PeerLeaves(id);
             case "ready":
                 bool host = a.Length > 4 && a[3] == "host";
-                var init = new InitMessage { msg_id = 50, from_host = host ? 1 : 0, map_id = host ? int.Parse(a[4]) : -1, veh_cat = 0, veh_id = 0, plate_text = id.ToUpper() };
+                var init = new InitMessage { msg_id = MainMenu_GPGS.msg_init, from_host = host ? 1 : 0, map_id = host ? int.Parse(a[4]) : -1, veh_cat = 0, veh_id = 0, plate_text = id.ToUpper() };
                 return GPGMultiplayer.PeerSends(id, init.Serialize());
             case "spawn":
-                return a.Length > 3 && GPGMultiplayer.PeerSends(id, new SpawnPointMessage { msg_id = 51, spawn = int.Parse(a[3]) }.Serialize());
+                return a.Length > 3 && GPGMultiplayer.PeerSends(id, new SpawnPointMessage { msg_id = MainMenu_GPGS.msg_spawnpoint, spawn = int.Parse(a[3]) }.Serialize());
         }
         return false;
     }

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 public class MainMenu_GPGS : MonoBehaviour
 {
-    const int msg_init = 50;
-    const int msg_spawnpoint = 51;
+    public const int msg_init = 50;
+    public const int msg_spawnpoint = 51;
 
     public MainMenu mainMenu;
 
