@@ -75,8 +75,8 @@ public static class Scenes
         Buttons(-1, "close_notenough");
 
         string[] weathers = { "weather_day", "weather_night", "weather_clear", "weather_rain", "weather_snow", "weather_fog" };
-        UIButton[] chosen = new UIButton[6];
-        for (int i = 0; i < 6; i++)
+        UIButton[] chosen = new UIButton[weathers.Length];
+        for (int i = 0; i < weathers.Length; i++)
         {
             chosen[i] = Find(p[6], weathers[i]).AddComponent<UIButton>();
             Set(gpgs, weathers[i], Find(p[9], "mp_" + weathers[i]).AddComponent<UIButton>());
@@ -173,8 +173,8 @@ public static class Scenes
         main.hShifter = Add<HShifter>("hshifter", hshifter_gearbox.transform);
         float[,] slots = { { 200, 200 }, { 150, 250 }, { 100, 300 }, { 100, 200 }, { 150, 300 }, { 150, 200 }, { 200, 300 } };
         string[] slot_names = { "R", "N", "1", "2", "3", "4", "5" };
-        main.hShifter.slots = new Transform[7];
-        for (int i = 0; i < 7; i++) main.hShifter.slots[i] = Obj("slot_" + slot_names[i], main.hShifter.transform, slots[i, 0], slots[i, 1]).transform;
+        main.hShifter.slots = new Transform[slot_names.Length];
+        for (int i = 0; i < slot_names.Length; i++) main.hShifter.slots[i] = Obj("slot_" + slot_names[i], main.hShifter.transform, slots[i, 0], slots[i, 1]).transform;
         main.hShifter.knob = Obj("knob", main.hShifter.transform, 150, 250).transform;
 
         main.minimap = Add<Minimap>("gps", ui);
