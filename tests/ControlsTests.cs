@@ -7,7 +7,7 @@ public class ControlsTests
     static float Speed(MainGameplay main) { return main.vController.vehicleSpeed_Km; }
 
     [Fact]
-    public void J17_gas_starts_then_drives_brakes_stop_steer_turns_while_held()
+    public void gas_starts_then_drives_brakes_stop_steer_turns_while_held()
     {
         MainGameplay main = Drive();
         Run("click start_engine");
@@ -30,7 +30,7 @@ public class ControlsTests
     }
 
     [Fact]
-    public void J18_each_mode_steers_its_own_way_sliders_drive_tutorial_walks()
+    public void each_mode_steers_its_own_way_sliders_drive_tutorial_walks()
     {
         MainGameplay main = Drive("options_tilt");
         Assert.False(Shown("steer_left") || Shown("steering_wheel"));
@@ -39,7 +39,7 @@ public class ControlsTests
         Level.SetDrivingMode(1);
         Run("key Escape", "click restart", "wait 1");
         main = Get<MainGameplay>();
-        Assert.True(Shown("Panel_DrivingMode") == false && Shown("steer_left"));
+        Assert.True(!Shown("Panel_DrivingMode") && Shown("steer_left"));
         Run("tilt 0.25", "press steer_right");
         Assert.Equal(1f, main.vController.steer);
         Run("release steer_right");
@@ -72,7 +72,7 @@ public class ControlsTests
     }
 
     [Fact]
-    public void J19_automatic_reverse_manual_gears_and_the_h_shifter()
+    public void automatic_reverse_manual_gears_and_the_h_shifter()
     {
         MainGameplay main = Drive();
         Run("wait 1");
@@ -97,7 +97,7 @@ public class ControlsTests
     }
 
     [Fact]
-    public void J19_h_shifter_needs_the_clutch_and_a_stall_returns_it_to_neutral()
+    public void h_shifter_needs_the_clutch_and_a_stall_returns_it_to_neutral()
     {
         MainGameplay main = Drive("options_realmode");
         Run("wait 1");
@@ -120,7 +120,7 @@ public class ControlsTests
     }
 
     [Fact]
-    public void J20_engine_toggles_needs_fuel_and_burns_it()
+    public void engine_toggles_needs_fuel_and_burns_it()
     {
         MainGameplay main = Drive();
         float full = main.vehicle.current_fuel_left;
@@ -141,7 +141,7 @@ public class ControlsTests
     }
 
     [Fact]
-    public void J21_signals_lights_hazards_horn_wipers()
+    public void signals_lights_hazards_horn_wipers()
     {
         MainGameplay main = Drive();
         Vehicle v = main.vehicle;
@@ -169,7 +169,7 @@ public class ControlsTests
     }
 
     [Fact]
-    public void J22_sport_mode_and_cruise_control()
+    public void sport_mode_and_cruise_control()
     {
         MainGameplay main = Drive();
         Drivetrain d = main.vController.drivetrain;

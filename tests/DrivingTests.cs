@@ -6,7 +6,7 @@ using static Game;
 public class DrivingTests
 {
     [Fact]
-    public void J16_session_starts_with_car_at_spawn_full_tank_traffic_and_engine()
+    public void session_starts_with_car_at_spawn_full_tank_traffic_and_engine()
     {
         New();
         string log = Run("click closeAdd", "click career", "click vehicle_selected", "click map0", "wait 0.1");

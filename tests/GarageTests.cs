@@ -6,7 +6,7 @@ using static Game;
 public class GarageTests
 {
     [Fact]
-    public void J3_browse_and_select_spawns_that_vehicle()
+    public void browse_and_select_spawns_that_vehicle()
     {
         New();
         Level.SetVehicleOwned(2, 1);
@@ -28,7 +28,7 @@ public class GarageTests
     }
 
     [Fact]
-    public void J4_buy_unlock_and_share_own_a_vehicle()
+    public void buy_unlock_and_share_own_a_vehicle()
     {
         New();
         Level.SetMoney(20000);
@@ -50,7 +50,7 @@ public class GarageTests
     }
 
     [Fact]
-    public void J4_short_of_money_or_coins_shows_notenough_and_changes_nothing()
+    public void short_of_money_or_coins_shows_notenough_and_changes_nothing()
     {
         New();
         Level.SetMoney(100);
@@ -66,7 +66,7 @@ public class GarageTests
     }
 
     [Fact]
-    public void J14_purchases_answer_unpaid_and_credit_nothing()
+    public void purchases_answer_unpaid_and_credit_nothing()
     {
         New();
         string log = Run("click getmoney", "click getcoins0", "click getcoins4", "click remove_ads");
@@ -75,7 +75,7 @@ public class GarageTests
     }
 
     [Fact]
-    public void J14_a_paid_purchase_credits_gold_or_removes_ads()
+    public void a_paid_purchase_credits_gold_or_removes_ads()
     {
         New();
         GoogleIAB.answer = sku => true;

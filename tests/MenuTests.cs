@@ -5,7 +5,7 @@ using static Game;
 public class MenuTests
 {
     [Fact]
-    public void J1_panels_show_and_back_returns_quit_ends()
+    public void panels_show_and_back_returns_quit_ends()
     {
         New();
         Assert.True(Shown("panel13") && Shown("panel0"));
@@ -34,7 +34,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_modes_set_level_and_lead_to_their_panel()
+    public void modes_set_level_and_lead_to_their_panel()
     {
         New();
         Run("click closeAdd", "click free_ride");
@@ -55,7 +55,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J5_map_starts_the_game_through_the_loader()
+    public void map_starts_the_game_through_the_loader()
     {
         New();
         Run("click closeAdd", "click career", "click vehicle_selected", "click map3");
@@ -69,7 +69,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J37_stats_show_a_ride_its_xp_distance_and_time_counted_once()
+    public void stats_show_a_ride_its_xp_distance_and_time_counted_once()
     {
         MainGameplay main = Drive();
         RideTests.Board(main);

@@ -8,7 +8,7 @@ public class MultiplayerTests
     static UI_MenuPlayer Row(string id) { return Engine.objects.Select(g => g.GetComponent<UI_MenuPlayer>()).First(r => r != null && r.p_id == id); }
 
     [Fact]
-    public void J35_host_lobby_hands_out_spawn_points_and_starts_when_all_are_ready()
+    public void host_lobby_hands_out_spawn_points_and_starts_when_all_are_ready()
     {
         New();
         string log = Run("click multiplayer", "click vehicle_selected", "click invite_players", "click map2", "click invite", "click invite");
@@ -31,7 +31,7 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void J35_client_gets_the_hosts_map_and_starts_once_its_spawn_point_came()
+    public void client_gets_the_hosts_map_and_starts_once_its_spawn_point_came()
     {
         New();
         Run("click multiplayer", "click vehicle_selected", "click join_random", "click join_random");
@@ -65,7 +65,7 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void J36_session_lists_the_others_and_main_menu_leaves_the_room()
+    public void session_lists_the_others_and_main_menu_leaves_the_room()
     {
         New();
         Run("click multiplayer", "click vehicle_selected", "click invite_players", "click invite", "click invite", "peer join p_1", "peer connect p_1", "click ready", "peer ready p_1", "wait 3.5", "click options_buttons", "click tut_next", "click tut_next", "click tut_next", "click close");

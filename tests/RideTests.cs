@@ -16,7 +16,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J27_a_whole_ride_is_paid_with_bonuses_and_saved()
+    public void a_whole_ride_is_paid_with_bonuses_and_saved()
     {
         MainGameplay main = Drive();
         Level.SetTotalXP(2500);
@@ -65,7 +65,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J28_far_off_route_and_stopped_fails_the_ride()
+    public void far_off_route_and_stopped_fails_the_ride()
     {
         MainGameplay main = Drive();
         AI_Human h = Board(main);
@@ -104,7 +104,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J29_tablet_ride_offered_taken_and_declined()
+    public void tablet_ride_offered_taken_and_declined()
     {
         MainGameplay main = Drive();
         string log = Run("key Escape", "click request_call");
@@ -123,7 +123,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J29_an_even_count_of_rides_offers_a_tablet_ride_5_s_later()
+    public void an_even_count_of_rides_offers_a_tablet_ride_5_s_later()
     {
         MainGameplay main = Drive();
         main.carried_people = 1;
@@ -140,7 +140,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J30_fuel_station_refill_emergency_refill_and_out_of_fuel()
+    public void fuel_station_refill_emergency_refill_and_out_of_fuel()
     {
         MainGameplay main = Drive();
         main.vehicle.transform.position = GameObject.Find("fuel_station").transform.position;
@@ -178,7 +178,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J31_weather_turns_rainy_and_back_every_420_s()
+    public void weather_turns_rainy_and_back_every_420_s()
     {
         MainGameplay main = Drive();
         for (int i = 0; i < 50 && main.weather != 2; i++) { Time.time += 421f; Run("wait 0.02"); }
@@ -193,7 +193,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J32_traffic_drives_its_routes_within_the_band()
+    public void traffic_drives_its_routes_within_the_band()
     {
         MainGameplay main = Drive();
         AI_Traffic[] traffic = main.GetComponents<AI_Traffic>();
@@ -209,7 +209,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J33_shares_and_challenge_log_in_first()
+    public void shares_and_challenge_log_in_first()
     {
         MainGameplay main = Drive();
         Color title = Obj("winfail_title").GetComponent<UILabel>().color;
@@ -227,7 +227,7 @@ public class RideTests
     }
 
     [Fact]
-    public void J34_interstitial_after_a_result_unless_ads_are_removed()
+    public void interstitial_after_a_result_unless_ads_are_removed()
     {
         MainGameplay main = Drive();
         main.WinFail(false);

@@ -6,7 +6,7 @@ using static Game;
 public class ServicesTests
 {
     [Fact]
-    public void J6_settings_step_within_range_and_the_session_follows()
+    public void settings_step_within_range_and_the_session_follows()
     {
         New();
         Run("click settings", "click settings_metrics_right", "click settings_metrics_right", "click settings_transmission_right",
@@ -24,7 +24,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void J7_language_is_kept_applied_at_start_and_titles_follow_it()
+    public void language_is_kept_applied_at_start_and_titles_follow_it()
     {
         New();
         Run("click lang_ger");
@@ -39,7 +39,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void J8_weather_buttons_mark_the_choice_and_set_the_lobby_weather()
+    public void weather_buttons_mark_the_choice_and_set_the_lobby_weather()
     {
         New();
         Run("click free_ride", "click vehicle_selected", "click weather_night", "click weather_snow");
@@ -53,7 +53,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void J9_bonus_gold_for_rate_like_subscribe_follow_and_video()
+    public void bonus_gold_for_rate_like_subscribe_follow_and_video()
     {
         New();
         string log = Run("click rate", "click giftbox", "click like_fb", "click giftbox", "click subscribe_youtube", "click giftbox", "click follow_google");
@@ -72,7 +72,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void J10_J11_links_shares_login_and_invite()
+    public void links_shares_login_and_invite()
     {
         New();
         string log = Run("click about", "click about_site", "click about_twitter", "click back", "click share_twitter", "click more_games", "click share_fb", "click share_google", "click invite_friend");
@@ -86,7 +86,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void J12_scores_and_achievements_sign_in_first()
+    public void scores_and_achievements_sign_in_first()
     {
         New();
         Level.SetTotalXP(4200);
@@ -98,7 +98,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void J13_cloud_save_and_pick_restores_progress()
+    public void cloud_save_and_pick_restores_progress()
     {
         New();
         Level.SetMoney(1234); Level.SetGold(56); Level.SetTotalXP(7000); Level.SetLevel(3); Level.SetTotalRidesComplete(9); Level.SetVehicleOwned(2, 1); Level.SetVehicle(2); Level.SetCategory(1);
@@ -115,7 +115,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void J15_future_ad_counts_closes_and_opens_its_link()
+    public void future_ad_counts_closes_and_opens_its_link()
     {
         New();
         Run("click closeAdd");

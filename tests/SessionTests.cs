@@ -6,7 +6,7 @@ using static Game;
 public class SessionTests
 {
     [Fact]
-    public void J23_cameras_touch_look_dashboard_and_zoom()
+    public void cameras_touch_look_dashboard_and_zoom()
     {
         MainGameplay main = Drive("options_realmode");
         CameraController cam = main.main_camera;
@@ -31,7 +31,7 @@ public class SessionTests
     }
 
     [Fact]
-    public void J24_pause_resume_menu_save_restart_next_level()
+    public void pause_resume_menu_save_restart_next_level()
     {
         MainGameplay main = Drive();
         Level.SetMoney(12345);
@@ -62,7 +62,7 @@ public class SessionTests
     }
 
     [Fact]
-    public void J25_flip_car_sets_it_upright_higher_and_unpauses()
+    public void flip_car_sets_it_upright_higher_and_unpauses()
     {
         MainGameplay main = Drive();
         main.vehicle.transform.eulerAngles = new Vector3(0, 90, 180);
@@ -75,7 +75,7 @@ public class SessionTests
     }
 
     [Fact]
-    public void J26_gamepad_axes_and_buttons_drive_the_car()
+    public void gamepad_axes_and_buttons_drive_the_car()
     {
         New();
         Run("pad", "click career", "click vehicle_selected", "click map0", "wait 1");
